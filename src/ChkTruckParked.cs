@@ -62,11 +62,9 @@ public class ChkTruckParked : MonoBehaviour {
                 // loads.
                 Invoke("ChangeScene" , 8f);
             }
-            // This is not an else-if, so level 2 also reaches the else branch below and calls
-            // CheckEnd.
-            if (Application.loadedLevel == 4 || Application.loadedLevel == 8)
+            else if (Application.loadedLevel == 4 || Application.loadedLevel == 8)
             {
-                GameObject.Find("UIController").GetComponent<UIController>().isBrake(true);
+                GameObject.Find("UIController").GetComponent<UIManager>().isBrake(true);
                 UI.SetActive(false);
                 Joystick.SetActive(true);
                 GameObject.Find("Bus1").GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;

@@ -23,7 +23,7 @@ public class EnableTruckAnimation : MonoBehaviour {
 	/// </summary>
 	void OnTriggerEnter(Collider other)
 	{
-		GameObject.Find ("UIController").GetComponent<UIController> ().isBrake (true);
+		GameObject.Find ("UIController").GetComponent<UIManager> ().isBrake (true);
 		GameObject.Find ("Particle Dust").GetComponent<ParticleSystem>().enableEmission = true;
 		GameObject.Find("WaterFall").GetComponent<ParticleEmitter>().emit = true;
 		if(!GameObject.Find("GameManager").GetComponent<GameManager>().AnimationPlayedTruck)
@@ -43,6 +43,6 @@ public class EnableTruckAnimation : MonoBehaviour {
 	IEnumerator EnableCarAgain()
 	{
 		yield return new WaitForSeconds (1);
-		GameObject.Find ("UIController").GetComponent<UIController> ().isBrake (false);
+		GameObject.Find ("UIController").GetComponent<UIManager> ().isBrake (false);
 	}
 }

@@ -90,10 +90,8 @@ public class ExcavatorArms : MonoBehaviour {
 			}
 			LongArm.transform.eulerAngles = new Vector3( LongArm.transform.eulerAngles.x+RiteJS.GetAxis("Vertical"), LongArm.transform.eulerAngles.y, LongArm.transform.eulerAngles.z);
 		}
-		// Inside -0.5 to 0.5 both conditions hold, so the body yaw gets the axis value added
-		// twice.
-		if(RiteJS.GetAxis("Horizontal")<0.5){ ExcavatorBody.transform.eulerAngles = new Vector3( ExcavatorBody.transform.eulerAngles.x, ExcavatorBody.transform.eulerAngles.y+RiteJS.GetAxis("Horizontal"), ExcavatorBody.transform.eulerAngles.z); }
-		if(RiteJS.GetAxis("Horizontal") >- 0.5){ExcavatorBody.transform.eulerAngles = new Vector3( ExcavatorBody.transform.eulerAngles.x, ExcavatorBody.transform.eulerAngles.y+RiteJS.GetAxis("Horizontal"), ExcavatorBody.transform.eulerAngles.z); 
+		if(RiteJS.GetAxis("Horizontal")<-0.5){ ExcavatorBody.transform.eulerAngles = new Vector3( ExcavatorBody.transform.eulerAngles.x, ExcavatorBody.transform.eulerAngles.y+RiteJS.GetAxis("Horizontal"), ExcavatorBody.transform.eulerAngles.z); }
+		if(RiteJS.GetAxis("Horizontal") > 0.5){ExcavatorBody.transform.eulerAngles = new Vector3( ExcavatorBody.transform.eulerAngles.x, ExcavatorBody.transform.eulerAngles.y+RiteJS.GetAxis("Horizontal"), ExcavatorBody.transform.eulerAngles.z); 
 		}
 	}
 	void Update()

@@ -72,7 +72,19 @@ public class UIManager : MonoBehaviour {
 	
 	public void HandBrake()
 	{
-		Car.GetComponent<VehicleControl>();
+		Car.GetComponent<VehicleControl>().HandBrake();
+	}
+	
+	/// <summary>
+	/// true stops accelerating and holds the car with the hand brake; false lets it go.
+	/// </summary>
+	public void isBrake(bool hold)
+	{
+		canAccel = false;
+		if (hold)
+			HandBrake();
+		else
+			Idle();
 	}
 	
 	public void NOS()
