@@ -251,6 +251,8 @@ public class UIManager : MonoBehaviour {
 	IEnumerator wait()
 	{
 		yield return new WaitForSeconds(1);
+		if(isLoading)
+			yield break;
 		// CurrentLevel climbs to 6 at most; after that CurrentScene advances instead, capped at 5
 		// (e.g. scene 4 becomes 5, scene 5 stays 5).
 		if (PlayerPrefs.GetInt ("CurrentLevel") + 1 <= 6) {
@@ -262,6 +264,7 @@ public class UIManager : MonoBehaviour {
 		}
 		if(!isLoading)
 		{
+			isLoading = true;
 			// Scene index 11 and above returns to scene 0; lower indexes fade into the next build
 			// index.
 			if(Application.loadedLevel >=11)

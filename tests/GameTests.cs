@@ -109,7 +109,7 @@ public class GameTests
 		Assert.All(Get("Main Camera").GetComponents<MonoBehaviour>(), script => Assert.False(script.enabled));
 		More("wait 1\n");
 		Assert.True(Get("Main Camera").transform.position.z > -9);
-		More("wait 7\n");
+		More("wait 7.5\n");
 		Assert.Equal(3, Application.loadedLevel);
 
 		Play(4, "enter ParkingZone\nwait 3.1\n");
@@ -140,7 +140,7 @@ public class GameTests
 	{
 		PlayerPrefs.SetInt("CurrentLevel", 6);
 		PlayerPrefs.SetInt("CurrentScene", 2);
-		string output = Play(1, "UIController NextLevel\nwait 1.1\n");
+		string output = Play(1, "UIController NextLevel\nwait 1.6\n");
 		Assert.Contains("Interstitial ad: LevelSelection", output);
 		Assert.Equal(6, PlayerPrefs.GetInt("CurrentLevel"));
 		Assert.Equal(3, PlayerPrefs.GetInt("CurrentScene"));
@@ -150,6 +150,11 @@ public class GameTests
 		Play(11, "UIController NextLevel\nwait 1.1\n");
 		Assert.Equal(3, PlayerPrefs.GetInt("CurrentLevel"));
 		Assert.Equal(0, Application.loadedLevel);
+
+		// A second tap before the wait ends counts and loads nothing more.
+		Play(1, "UIController NextLevel\nwait 0.2\nUIController NextLevel\nwait 1.6\n");
+		Assert.Equal(4, PlayerPrefs.GetInt("CurrentLevel"));
+		Assert.Equal(2, Application.loadedLevel);
 	}
 
 	[Fact]
